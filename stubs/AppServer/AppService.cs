@@ -8,7 +8,8 @@ namespace AppServer
     using System.Linq;
     using System.ServiceModel;
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // Mono hands a FaultException's message on to the caller only with exception details.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppService : IKNmRPCCoWCF
     {
         /// <summary>
