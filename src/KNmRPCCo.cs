@@ -309,9 +309,8 @@ namespace KNmRPCCoBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA,g_valueB);
-            // A result of 1 is treated as a failed login and its error text is raised as a COM
-            // error. ProgramLogin returns 0 on connection loss or timeout, so a failed reconnect
-            // is not caught here and the caller's retry hits the channel again.
+            // A result of 1, a refused login or a connection loss or timeout, is treated as a
+            // failed login and its error text is raised as a COM error.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -541,17 +540,16 @@ namespace KNmRPCCoBD
             catch (CommunicationException exception2)
             {
                 // Connection loss and timeout do not throw here: the output is set to 0 and the
-                // message is returned with result 0, so callers must read p_txtError to tell them
-                // from a normal result.
+                // message is returned with result 1, as for a refused login.
                 p_data_out = 0;
                 p_txtError = exception2.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException exception3)
             {
                 p_data_out = 0;
                 p_txtError = exception3.Message;
-                return 0;
+                return 1;
             }
             catch (Exception exception4)
             {
@@ -564,7 +562,11 @@ namespace KNmRPCCoBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the previous one.
+            // The previous channel is aborted, as it may be faulted, before it is replaced.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IKNmRPCCoWCF>(valueA, valueB).Channel;
         }
 

@@ -2,7 +2,9 @@ namespace KNmRPCCoBD.Tests
 {
     using AppServer;
     using System;
+    using System.Linq;
     using System.Net;
+    using System.Net.NetworkInformation;
     using System.Net.Sockets;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
@@ -77,6 +79,9 @@ namespace KNmRPCCoBD.Tests
             Assert.Equal(new object[] { "ana" }, (object[])dataOut);
             Assert.Equal(1, rpc.ProgramLogin(new object[] { "" }, out dataOut, out error));
             Assert.Equal("The user is missing", error);
+            server.Restart();
+            Assert.Equal(1, rpc.ProgramLogin(new object[] { "ana" }, out dataOut, out error));
+            Assert.NotEmpty(error);
         }
 
         [Fact]
@@ -178,6 +183,17 @@ namespace KNmRPCCoBD.Tests
 
             server.Restart();
             Assert.EndsWith("por favor ingrese nuevamente", Assert.Throws<COMException>(() => rpc.AS_GetProviderNames()).Message);
+
+            rpc.Set_Appserver("localhost", server.Port);
+            rpc.ProgramLogin(new object[] { "ana" }, out dataOut, out error);
+            int connections = Connections();
+            rpc.Set_Appserver("localhost", server.Port);
+            Assert.Equal(connections, Connections());
+        }
+
+        private int Connections()
+        {
+            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Count(c => c.RemoteEndPoint.Port.ToString() == server.Port && c.State == TcpState.Established);
         }
 
         [Fact]
