@@ -37,8 +37,8 @@ namespace KNmRPCCoBD
         /// Kept from Set_Appserver so InicializaServer can rebuild the channel with the same two
         /// values.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         public KNmRPCCo()
         {
@@ -308,7 +308,7 @@ namespace KNmRPCCoBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA,g_valueB);
+            Set_Appserver(g_host,g_port);
             // A result of 1, a refused login or a connection loss or timeout, is treated as a
             // failed login and its error text is raised as a COM error.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -558,16 +558,16 @@ namespace KNmRPCCoBD
 
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // The previous channel is aborted, as it may be faulted, before it is replaced.
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<IKNmRPCCoWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKNmRPCCoWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

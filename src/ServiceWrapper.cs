@@ -4,21 +4,20 @@ namespace KactusDiscovery
     using System.Xml;
 
     /// <summary>
-    /// Builds the session channel to the application server: valueA is its host and valueB its
-    /// port.
+    /// Builds the session channel to the application server at host and port.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             // The contract requires sessions, which net.tcp gives; the quotas are raised so large
             // data packets fit.
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
             binding.MaxReceivedMessageSize = int.MaxValue;
             binding.ReaderQuotas = XmlDictionaryReaderQuotas.Max;
-            Channel = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/")).CreateChannel();
+            Channel = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + host + ":" + port + "/")).CreateChannel();
         }
     }
 }
