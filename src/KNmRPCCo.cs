@@ -50,8 +50,8 @@ namespace KNmRPCCoBD
             {
                 // Null results come back as DBNull.Value, which a COM caller can handle as an
                 // empty variant.
-                object obj2 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return ((obj2 == null) ? DBNull.Value : obj2);
+                object ret = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return ((ret == null) ? DBNull.Value : ret);
             }
             catch (FaultException exception)
             {
@@ -62,16 +62,16 @@ namespace KNmRPCCoBD
                 // A broken channel is rebuilt and logged in again, then the call is retried once;
                 // a second failure propagates as the raw WCF exception, not as a COMException.
                 InicializaServer();
-                object obj3 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return ((obj3 == null) ? DBNull.Value : obj3);
+                object ret = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return ((ret == null) ? DBNull.Value : ret);
             }
             catch (TimeoutException)
             {
                 // Unlike most other methods, a timeout here also reconnects and retries instead of
                 // asking the user to log in again.
                 InicializaServer();
-                object obj4 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return ((obj4 == null) ? DBNull.Value : obj4);
+                object ret = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return ((ret == null) ? DBNull.Value : ret);
             }
             catch (Exception exception2)
             {
@@ -197,11 +197,11 @@ namespace KNmRPCCoBD
             }
             try
             {
-                object obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PARAMS, ref OwnerData);
+                object ret = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PARAMS, ref OwnerData);
                 // The service may change PARAMS through ref, but the caller always receives an
                 // empty string back, never the returned parameters.
                 Params = "";
-                return obj2;
+                return ret;
             }
             catch (FaultException exception)
             {
@@ -210,17 +210,17 @@ namespace KNmRPCCoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PARAMS, ref OwnerData);
+                object ret = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PARAMS, ref OwnerData);
                 Params = "";
-                return obj3;
+                return ret;
             }
             catch (TimeoutException)
             {
                 // Timeouts reconnect and retry once here, matching AS_ApplyUpdates.
                 InicializaServer();
-                object obj4 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PARAMS, ref OwnerData);
+                object ret = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PARAMS, ref OwnerData);
                 Params = "";
-                return obj4;
+                return ret;
             }
             catch (Exception exception2)
             {
