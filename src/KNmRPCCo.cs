@@ -376,8 +376,7 @@ namespace KNmRPCCoBD
         {
             try
             {
-                System.DateTime ret = this.com.BuscarFechaServidor();
-                return ret;
+                return this.com.BuscarFechaServidor();
             }
             catch (FaultException exception)
             {
@@ -451,9 +450,7 @@ namespace KNmRPCCoBD
             {
                 object[] IN = (object[])pDataIN;
 
-                int ret = this.com.GenerarRMT(IN);
-                
-                return ret;
+                return this.com.GenerarRMT(IN);
             }
             catch (FaultException exception)
             {
